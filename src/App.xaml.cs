@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace RecordLibrasUI
+{
+    /// <summary>
+    /// Lógica interna para App.xaml
+    /// </summary>
+    public partial class App : System.Windows.Application
+    {
+    }
+}
