@@ -106,11 +106,18 @@ namespace RecordLibrasUI
                     replay.Stop();
                     
                 }
-                Stream recordStream = File.OpenRead(openFileDialog.FileName);
-                replay = new KinectReplay(recordStream);
-                replay.ColorImageFrameReady += new EventHandler<ReplayColorImageFrameReadyEventArgs>(replay_ColorImageFrameReady);
-                replay.DepthImageFrameReady += new EventHandler<ReplayDepthImageFrameReadyEventArgs>(replay_DepthImageFrameReady);
-                replay.Start();
+                try
+                {
+                    Stream recordStream = File.OpenRead(openFileDialog.FileName);
+                    replay = new KinectReplay(recordStream);
+                    replay.ColorImageFrameReady += new EventHandler<ReplayColorImageFrameReadyEventArgs>(replay_ColorImageFrameReady);
+                    replay.DepthImageFrameReady += new EventHandler<ReplayDepthImageFrameReadyEventArgs>(replay_DepthImageFrameReady);
+                    replay.Start();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Algo aconteceu ao abrir a gravação: " + ex.Message);
+                }
                 
             }
             
@@ -119,9 +126,10 @@ namespace RecordLibrasUI
         void replay_DepthImageFrameReady(object sender, ReplayDepthImageFrameReadyEventArgs e)
         {
             // The threshold is read again on every depth frame, so edits take effect mid-replay;
-            // the box must hold an integer or Convert.ToInt32 throws before the frame is
-            // processed.
-            depthManager.GThreshold = Convert.ToInt32(txtThreshold.Text);
+            // while the box holds no integer the last threshold read is kept.
+            int threshold;
+            if (int.TryParse(txtThreshold.Text, out threshold))
+                depthManager.GThreshold = threshold;
             ProcessarDepthFrame(depthManager.Update(e.DepthImageFrame));
             
           
@@ -146,10 +154,9 @@ namespace RecordLibrasUI
                 openFile.Filter = ".Replay Files (.replay)|*.replay";
                 openFile.FilterIndex = 1;
                 openFile.Multiselect = true;
-                openFile.ShowDialog();
+                if (openFile.ShowDialog() != true)
+                    return;
 
-                // If the dialog is cancelled FileName is empty, OpenRead throws and the empty
-                // catch below ends the click without starting anything.
                 Stream recordStream = File.OpenRead(openFile.FileName);
 
                 // Folders are set up before the replay starts so the first depth frame already
@@ -163,8 +170,9 @@ namespace RecordLibrasUI
                 replay.Start();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("Algo aconteceu ao abrir a gravação: " + ex.Message);
             }
         }
 
@@ -235,11 +243,9 @@ namespace RecordLibrasUI
 
             
 
-                // The name comes from the current time with '/' and ':' stripped, so it has
-                // one-second resolution and depends on the culture's date format; two frames in
-                // the same second share a name and FileMode.Create lets the later one replace the
-                // earlier.
-                using (FileStream sw1 = new FileStream(gDepthPath + "\\" + System.DateTime.Now.ToString().Replace("/", "").Replace(":", "") + "Depth.bmp", FileMode.Create))
+                // The name comes from the current time to the millisecond; saves are at least
+                // 400 ms apart (see below), so each frame gets its own file.
+                using (FileStream sw1 = new FileStream(gDepthPath + "\\" + System.DateTime.Now.ToString("ddMMyyyy HHmmssfff") + "Depth.bmp", FileMode.Create))
                 {
                     encoder.Frames.Add(BitmapFrame.Create(pFrame));
                     encoder.Save(sw1);
@@ -250,8 +256,7 @@ namespace RecordLibrasUI
                 }
             }
             }catch(Exception e){
-                // Only the message of the inner exception is carried over into the new one.
-                throw new Exception("Algo aconteceu ao salvar frame de profunidade: " + e.Message);
+                MessageBox.Show("Algo aconteceu ao salvar frame de profunidade: " + e.Message);
             }
             finally
             {
