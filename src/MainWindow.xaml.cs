@@ -72,8 +72,7 @@ namespace RecordLibrasUI
         {
             InitializeComponent();
             encoder = new BmpBitmapEncoder();
-            var CurrentThread = Thread.CurrentThread;
-            DataContext = new { ThreadId = CurrentThread.ManagedThreadId };
+            DataContext = new { ThreadId = Thread.CurrentThread.ManagedThreadId };
         }
 
         private void Window_Loaded_1(object sender, RoutedEventArgs e)
