@@ -244,11 +244,11 @@ namespace RecordLibrasUI
 
                 // The name comes from the current time to the millisecond; saves are at least
                 // 400 ms apart (see below), so each frame gets its own file.
-                using (FileStream sw1 = new FileStream(gDepthPath + "\\" + System.DateTime.Now.ToString("ddMMyyyy HHmmssfff") + "Depth.bmp", FileMode.Create))
+                using (FileStream fileStream = new FileStream(gDepthPath + "\\" + System.DateTime.Now.ToString("ddMMyyyy HHmmssfff") + "Depth.bmp", FileMode.Create))
                 {
                     encoder.Frames.Add(BitmapFrame.Create(pFrame));
-                    encoder.Save(sw1);
-                    sw1.Close();
+                    encoder.Save(fileStream);
+                    fileStream.Close();
                     // Blocks the calling thread 400 ms after each save, which caps saving at about
                     // two or three frames per second.
                     Thread.Sleep(400);
